@@ -1,0 +1,24 @@
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using quaravel.IntegratedMarketing.GenericMessage;
+using fastJSON;
+using PrinoVio.Enumeration;
+using PrinoVio.Service;
+using PrinoVio.Util;
+
+namespace PrinoVio
+{
+    internal static class PublicConst
+    {
+        /// <summary>
+        /// ValidateNetwork builds its URLs from the same host literal, not from this constant.
+        /// </summary>
+        public const string Domain = "validate.vendor.example";
+    }
+}
+
+namespace PrinoVio.Util
+{
+    internal delegate void MessageReceivedEventHandler(PortCommConnection sender, MessageBase message);
+}

@@ -1,0 +1,9 @@
+namespace PrinoVio.Service
+{
+    public class AnnounceItem
+    {
+        public string Context;
+        public string Url;
+        public string isPop;
+    }
+}
