@@ -1,11 +1,13 @@
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using quaravel.IntegratedMarketing.GenericMessage;
+using IntegratedMarketing.GenericMessage;
 using fastJSON;
 using PrinoVio.Enumeration;
 using PrinoVio.Service;
 using PrinoVio.Util;
+
+[assembly: InternalsVisibleTo("PrinoVio.Tests")]
 
 namespace PrinoVio
 {

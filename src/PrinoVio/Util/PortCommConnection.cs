@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
-using bfbqf.IntegratedMarketing.GenericMessage;
+using IntegratedMarketing.GenericMessage;
 using System.Threading;
 
 namespace PrinoVio.Util

@@ -1,0 +1,116 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using IntegratedMarketing.GenericMessage;
+using PrinoVio.Enumeration;
+using PrinoVio.Service;
+using PrinoVio.Util;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PrinoVio.Tests
+{
+    public class UtilTests
+    {
+        [Fact]
+        public void BinHexConvertsBytesHexAndIntegers()
+        {
+            Assert.Equal("000AFF", BinHex.Bytes2Hex(new byte[] { 0, 10, 255 }));
+            Assert.Equal("", BinHex.Bytes2Hex(null));
+            Assert.Equal(new byte[] { 0, 10, 255 }, BinHex.Hex2Bytes("000aFF"));
+            Assert.Equal(0x0102, BinHex.Bytes2Int(new byte[] { 1, 2 }));
+            Assert.Equal(0x01020304, BinHex.Bytes2Int(new byte[] { 1, 2, 3, 4 }));
+            Assert.Equal(0, BinHex.Bytes2Int(new byte[0]));
+            Assert.Equal("00ab", BinHex.MakeupString("ab", 4, '0'));
+            Assert.Equal("abxx", BinHex.MakeupString("ab", 4, false, 'x'));
+            Assert.Equal("000", BinHex.MakeupString(null, 3, '0'));
+            Assert.Equal("abcde", BinHex.MakeupString("abcde", 3, '0'));
+        }
+
+        [Fact]
+        public void EncryptRoundTripsAndDecryptRejectsBadInput()
+        {
+            byte[] Plain = Encoding.UTF8.GetBytes(new string('x', 1000) + "end");
+            byte[] Encrypted = RENSATRAEncrypt.Encrypt(Plain);
+            Assert.NotEqual(Plain, Encrypted);
+            Assert.Equal(Plain, RENSATRAEncrypt.Decrypt(Encrypted));
+            Assert.Empty(RENSATRAEncrypt.Decrypt(RENSATRAEncrypt.Encrypt(new byte[0])));
+
+            Assert.Empty(RENSATRAEncrypt.Decrypt(null));
+            Assert.Empty(RENSATRAEncrypt.Decrypt(new byte[0]));
+            byte[] Cut = new byte[Encrypted.Length - 10];
+            Array.Copy(Encrypted, Cut, Cut.Length);
+            Assert.Empty(RENSATRAEncrypt.Decrypt(Cut));
+        }
+
+        [Fact]
+        public void StartArgumentConnectsToTheHostsPort()
+        {
+            TcpListener Host = new TcpListener(IPAddress.Loopback, 0);
+            Host.Start();
+            try
+            {
+                int Port = ((IPEndPoint)Host.LocalEndpoint).Port;
+                string StartArg = BinHex.Bytes2Hex(RENSATRAEncrypt.Encrypt(new MessageBase("Port", "Start", Port).ToBytes()));
+
+                PCommService.InitService(new string[] { "-other", StartArg }, 10);
+
+                Assert.Equal(EnumerationServerLoc.Location, PCommService.ServerLoc);
+                Assert.True(PCommService.npConnection.Connected);
+                Assert.True(Host.AcceptTcpClient().Connected);
+            }
+            finally
+            {
+                PCommService.EndService();
+                PCommService.ServerLoc = EnumerationServerLoc.Remote;
+                Host.Stop();
+            }
+        }
+
+        [Fact]
+        public void PortCommConnectionRepliesHooksAndRaisesUnhooked()
+        {
+            TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+            Listener.Start();
+            TcpClient ClientSide = new TcpClient("127.0.0.1", ((IPEndPoint)Listener.LocalEndpoint).Port);
+            TcpClient HostSide = Listener.AcceptTcpClient();
+            Listener.Stop();
+            PortCommConnection Client = new PortCommConnection(ClientSide);
+            PortCommConnection Host = new PortCommConnection(HostSide);
+            try
+            {
+                Host.HookMessageReceived("info", "GETLOGINUSER", delegate (PortCommConnection Sender, MessageBase Received)
+                {
+                    MessageBase Reply = new MessageBase(Received.Class, Received.Method, "user");
+                    Reply.Direction = "R";
+                    Reply.MessageId = Received.MessageId;
+                    Sender.SendMessage(Reply);
+                });
+                MessageBase Unhooked = null;
+                ManualResetEvent Raised = new ManualResetEvent(false);
+                Host.MessageReceived += delegate (PortCommConnection Sender, MessageBase Message)
+                {
+                    Unhooked = Message;
+                    Raised.Set();
+                };
+
+                MessageBase Request = new MessageBase("Info", "GetLoginUser", null);
+                MessageBase Response = Client.SendWaitResponse(Request);
+                Assert.Equal("user", Response.Parameters);
+                Assert.Equal(Request.MessageId, Response.MessageId);
+
+                Client.SendMessage(new MessageBase("Info", "Check", null));
+                Assert.True(Raised.WaitOne(5000));
+                Assert.Equal("Check", Unhooked.Method);
+            }
+            finally
+            {
+                Client.Disconnect();
+                Host.Disconnect();
+            }
+        }
+    }
+}
