@@ -8,6 +8,7 @@ using PrinoVio.Service;
 using PrinoVio.Util;
 
 [assembly: InternalsVisibleTo("PrinoVio.Tests")]
+[assembly: InternalsVisibleTo("StandInServer")]
 
 namespace PrinoVio
 {

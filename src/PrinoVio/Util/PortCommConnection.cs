@@ -192,8 +192,13 @@ namespace PrinoVio.Util
         {
             lock (_InstanceLock)
             {
-                _stream.EndWrite(result);
-                _stream.Flush();
+                // A write on a closed link fails here; Connected then turns false.
+                try
+                {
+                    _stream.EndWrite(result);
+                    _stream.Flush();
+                }
+                catch { }
             }
         }
         private void EndRead(IAsyncResult result)
