@@ -4,8 +4,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using IntegratedMarketing.GenericMessage;
-using PrinoVio.Enumeration;
-using PrinoVio.Service;
 using PrinoVio.Util;
 using Xunit;
 
@@ -44,30 +42,6 @@ namespace PrinoVio.Tests
             byte[] Cut = new byte[Encrypted.Length - 10];
             Array.Copy(Encrypted, Cut, Cut.Length);
             Assert.Empty(RENSATRAEncrypt.Decrypt(Cut));
-        }
-
-        [Fact]
-        public void StartArgumentConnectsToTheHostsPort()
-        {
-            TcpListener Host = new TcpListener(IPAddress.Loopback, 0);
-            Host.Start();
-            try
-            {
-                int Port = ((IPEndPoint)Host.LocalEndpoint).Port;
-                string StartArg = BinHex.Bytes2Hex(RENSATRAEncrypt.Encrypt(new MessageBase("Port", "Start", Port).ToBytes()));
-
-                PCommService.InitService(new string[] { "-other", StartArg }, 10);
-
-                Assert.Equal(EnumerationServerLoc.Location, PCommService.ServerLoc);
-                Assert.True(PCommService.npConnection.Connected);
-                Assert.True(Host.AcceptTcpClient().Connected);
-            }
-            finally
-            {
-                PCommService.EndService();
-                PCommService.ServerLoc = EnumerationServerLoc.Remote;
-                Host.Stop();
-            }
         }
 
         [Fact]

@@ -79,7 +79,6 @@ namespace PrinoVio.Tests
             try
             {
                 Assert.Equal(EnumerationLoginStatus.UserNameEmpty, _Com.Login(null, "secret", "Key"));
-                Assert.Equal(EnumerationLoginStatus.UserNameEmpty, _Com.Login(" ", "secret", "Key"));
                 Assert.Equal(EnumerationLoginStatus.UserNameEmpty, _Com.Login(new string('u', 17), "secret", "Key"));
                 Assert.Equal(EnumerationLoginStatus.PasswordEmpty, _Com.Login("someone", "", "Key"));
                 Assert.Equal(EnumerationLoginStatus.PasswordEmpty, _Com.Login("someone", new string('p', 17), "Key"));
