@@ -47,12 +47,8 @@ namespace PrinoVio.Tests
         [Fact]
         public void PortCommConnectionRepliesHooksAndRaisesUnhooked()
         {
-            TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
-            Listener.Start();
-            TcpClient ClientSide = new TcpClient("127.0.0.1", ((IPEndPoint)Listener.LocalEndpoint).Port);
-            TcpClient HostSide = Listener.AcceptTcpClient();
-            Listener.Stop();
-            PortCommConnection Client = new PortCommConnection(ClientSide);
+            TcpClient HostSide;
+            PortCommConnection Client = new PortCommConnection(ConnectedPair(out HostSide));
             PortCommConnection Host = new PortCommConnection(HostSide);
             try
             {
@@ -85,6 +81,91 @@ namespace PrinoVio.Tests
                 Client.Disconnect();
                 Host.Disconnect();
             }
+        }
+
+        [Fact]
+        public void PortCommConnectionSplitsJoinedReadsAndReadsOnAfterAHandlerThrows()
+        {
+            TcpClient HostSide;
+            TcpClient ClientSide = ConnectedPair(out HostSide);
+            PortCommConnection Host = new PortCommConnection(HostSide);
+            try
+            {
+                Host.HookMessageReceived("Info", "Fail", delegate (PortCommConnection Sender, MessageBase Received)
+                {
+                    throw new InvalidOperationException();
+                });
+                MessageBase Unhooked = null;
+                ManualResetEvent Raised = new ManualResetEvent(false);
+                Host.MessageReceived += delegate (PortCommConnection Sender, MessageBase Message)
+                {
+                    Unhooked = Message;
+                    Raised.Set();
+                };
+
+                byte[] Fail = RENSATRAEncrypt.Encrypt(new MessageBase("Info", "Fail", null).ToBytes());
+                byte[] Check = RENSATRAEncrypt.Encrypt(new MessageBase("Info", "Check", new string('x', 100000)).ToBytes());
+                byte[] Joined = new byte[Fail.Length + Check.Length];
+                Array.Copy(Fail, Joined, Fail.Length);
+                Array.Copy(Check, 0, Joined, Fail.Length, Check.Length);
+                NetworkStream Stream = ClientSide.GetStream();
+                Stream.Write(Joined, 0, Fail.Length + 100);
+                Thread.Sleep(200);
+                Stream.Write(Joined, Fail.Length + 100, Joined.Length - Fail.Length - 100);
+
+                Assert.True(Raised.WaitOne(5000));
+                Assert.Equal("Check", Unhooked.Method);
+            }
+            finally
+            {
+                Host.Disconnect();
+                ClientSide.Close();
+            }
+        }
+
+        [Fact]
+        public void PortCommConnectionClosesWithThePeerAndFreesAWaitingCaller()
+        {
+            TcpClient HostSide;
+            PortCommConnection Client = new PortCommConnection(ConnectedPair(out HostSide));
+            MessageBase Response = new MessageBase("Info", "Unset", null);
+            Exception Thrown = null;
+            Thread Waiting = new Thread(delegate ()
+            {
+                try
+                {
+                    Response = Client.SendWaitResponse(new MessageBase("Info", "GetLoginUser", null));
+                }
+                catch (Exception Error)
+                {
+                    Thrown = Error;
+                }
+            });
+            Waiting.Start();
+            Thread.Sleep(300);
+            Client.Disconnect();
+            Assert.True(Waiting.Join(5000));
+            Assert.Null(Thrown);
+            Assert.Null(Response);
+            HostSide.Close();
+
+            Client = new PortCommConnection(ConnectedPair(out HostSide));
+            HostSide.Close();
+            for (int Tick = 0; Tick < 50 && Client.Connected; Tick++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.False(Client.Connected);
+        }
+
+        private static TcpClient ConnectedPair(out TcpClient HostSide)
+        {
+            TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+            Listener.Start();
+            TcpClient ClientSide = new TcpClient("127.0.0.1", ((IPEndPoint)Listener.LocalEndpoint).Port);
+            HostSide = Listener.AcceptTcpClient();
+            Listener.Stop();
+            return ClientSide;
         }
     }
 }

@@ -110,12 +110,12 @@ namespace PrinoVio.Service
                     m_CheckOnlineThread.Abort();
                     Out(_LoginStatus.UserName, _LoginStatus.Password, _LoginStatus.SoftKey);
                 }
+            }
 
-                //停止本地连接检查线程
-                if (m_CheckOnlineThread_L != null && m_CheckOnlineIsRun_L)
-                {
-                    m_CheckOnlineThread_L.Abort();
-                }
+            //停止本地连接检查线程
+            if (m_CheckOnlineThread_L != null && m_CheckOnlineIsRun_L)
+            {
+                m_CheckOnlineThread_L.Abort();
             }
         }
         #endregion

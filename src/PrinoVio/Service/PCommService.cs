@@ -35,7 +35,15 @@ namespace PrinoVio.Service
                             MessageBase Mb = MessageBase.FromBytes(Data);
                             if (Mb != null)
                             {
-                                TcpClient tc = new TcpClient("127.0.0.1", (int)Mb.Parameters);
+                                // A port that refuses the link leaves tc unconnected, for the error below.
+                                TcpClient tc = new TcpClient();
+                                try
+                                {
+                                    tc.Connect("127.0.0.1", (int)Mb.Parameters);
+                                }
+                                catch (SocketException)
+                                {
+                                }
                                 if (tc.Connected)
                                 {
                                     npConnection = new PortCommConnection(tc);

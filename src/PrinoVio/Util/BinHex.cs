@@ -52,7 +52,7 @@ namespace PrinoVio.Util
             if (Bin == null || Bin.Length < 1)
                 return 0;
             int r = 0;
-            for (int i = Bin.Length - 1; i > -1 && i < 4; i--)
+            for (int i = Bin.Length - 1; i > -1; i--)
             {
                 if (i == Bin.Length - 1)
                     r |= Bin[i];

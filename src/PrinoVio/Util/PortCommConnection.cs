@@ -25,6 +25,7 @@ namespace PrinoVio.Util
         private Dictionary<Guid, MessageBase> _WaitList = new Dictionary<Guid, MessageBase>();
         private Dictionary<string, MessageReceivedEventHandler> _HookList = new Dictionary<string, MessageReceivedEventHandler>();
         private MessageReceivedEventHandler _MessageReceived;
+        private List<byte> _ReadBytes = new List<byte>();
 
         public Guid ConnID { get { return _connID; } }
         public bool Connected { get { return _client != null && _client.Connected; } }
@@ -83,6 +84,9 @@ namespace PrinoVio.Util
         {
             lock (_InstanceLock)
             {
+                // Once closed, or never connected, there is nothing left to close.
+                if (_client == null) return;
+
                 // ConnID changes on disconnect, so it no longer matches the closed connection.
                 _connID = Guid.NewGuid();
 
@@ -91,10 +95,11 @@ namespace PrinoVio.Util
                 _stream.Close();
                 _stream.Dispose();
                 _stream = null;
-                _WaitList.Clear();
-                _WaitList = null;
-                _HookList.Clear();
-                _HookList = null;
+                // The lists are emptied, not dropped: a waiting caller sees its entry vanish.
+                lock (_WaitListLock)
+                    _WaitList.Clear();
+                lock (_HookLock)
+                    _HookList.Clear();
             }
         }
 
@@ -138,13 +143,16 @@ namespace PrinoVio.Util
                 DateTime StartTime = DateTime.Now;
                 while ((DateTime.Now - StartTime).TotalMilliseconds < TIMEOUT)
                 {
-                    if (!_WaitList.ContainsKey(Msg.MessageId))
-                        break;
-
-                    if (_WaitList[Msg.MessageId] != null)
+                    lock (_WaitListLock)
                     {
-                        ret = _WaitList[Msg.MessageId];
-                        break;
+                        if (!_WaitList.ContainsKey(Msg.MessageId))
+                            break;
+
+                        if (_WaitList[Msg.MessageId] != null)
+                        {
+                            ret = _WaitList[Msg.MessageId];
+                            break;
+                        }
                     }
 
                     Thread.Sleep(TICK);
@@ -212,15 +220,32 @@ namespace PrinoVio.Util
 
                     if (readbytesCount > 0)
                     {
-                        // Each read is decrypted and parsed as one whole message.
+                        // Reads are gathered until the header shows a whole message; each whole
+                        // message is decrypted and parsed on its own.
                         byte[] tmpBytes = new byte[readbytesCount];
                         Array.Copy(readData, 0, tmpBytes, 0, readbytesCount);
-                        tmpBytes = RENSATRAEncrypt.Decrypt(tmpBytes);
-                        MessageBase tmpMsg = MessageBase.FromBytes(tmpBytes);
-                        OnMessageReceived(tmpMsg);
+                        _ReadBytes.AddRange(tmpBytes);
+                        long packetLength;
+                        while ((packetLength = RENSATRAEncrypt.PacketLength(_ReadBytes)) > 0 && packetLength <= _ReadBytes.Count)
+                        {
+                            tmpBytes = _ReadBytes.GetRange(0, (int)packetLength).ToArray();
+                            _ReadBytes.RemoveRange(0, (int)packetLength);
+                            tmpBytes = RENSATRAEncrypt.Decrypt(tmpBytes);
+                            MessageBase tmpMsg = MessageBase.FromBytes(tmpBytes);
+                            // A hook or handler that throws must not stop the reading.
+                            try
+                            {
+                                OnMessageReceived(tmpMsg);
+                            }
+                            catch { }
+                        }
                     }
                     else
-                        Thread.Sleep(100);
+                    {
+                        // The peer closed the link.
+                        Disconnect();
+                        return;
+                    }
 
                     // The next read starts only after the current message is handled, so messages
                     // are processed one at a time in order.

@@ -124,6 +124,21 @@ namespace PrinoVio.Util
     }
 
     /// <summary>
+    /// The length of the whole packet at the start of EnBin, from the header that Encrypt writes, or
+    /// 0 while the header is incomplete.
+    /// </summary>
+    public static long PacketLength(IList<byte> EnBin)
+    {
+      if (EnBin == null || EnBin.Count < 7)
+        return 0;
+      byte key = EnBin[0];
+      int mapLength = BinHex.Bytes2Int(BinHex.BytesXor(key, new byte[] { EnBin[1], EnBin[2] }));
+      uint dataLength = (uint) BinHex.Bytes2Int(BinHex.BytesXor(key, new byte[] { EnBin[3], EnBin[4], EnBin[5], EnBin[6] }));
+      // ISO10126 padding fills the cipher up to the next whole block, and the 32 key bytes follow.
+      return 1 + 2 + 4 + mapLength + ((long) dataLength / 16 + 1) * 16 + 32;
+    }
+
+    /// <summary>
     /// Returns an empty array for null, empty or inconsistent input, and on any exception.
     /// </summary>
     public static byte[] Decrypt(byte[] EnBin)
