@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using PrinoVio.Util;
 
 namespace PrinoVio.Util
 {
@@ -37,13 +36,13 @@ namespace PrinoVio.Util
         // The IV goes first, then the key. Decrypt expects exactly this order: IV at bytes 0-15,
         // key at bytes 16-31.
         List<byte> keyMaterial = new List<byte>();
-        keyMaterial.AddRange((IEnumerable<byte>) rijndael.IV);
-        keyMaterial.AddRange((IEnumerable<byte>) rijndael.Key);
+        keyMaterial.AddRange(rijndael.IV);
+        keyMaterial.AddRange(rijndael.Key);
         byte[] keyMaterialBytes = keyMaterial.ToArray();
-        byte[] cipherBytes = (byte[]) null;
+        byte[] cipherBytes = null;
         using (MemoryStream memoryStream = new MemoryStream())
         {
-          using (CryptoStream cryptoStream = new CryptoStream((Stream) memoryStream, rijndael.CreateEncryptor(), CryptoStreamMode.Write))
+          using (CryptoStream cryptoStream = new CryptoStream(memoryStream, rijndael.CreateEncryptor(), CryptoStreamMode.Write))
             cryptoStream.Write(Bin, 0, Bin.Length);
           cipherBytes = memoryStream.ToArray();
         }
@@ -55,7 +54,7 @@ namespace PrinoVio.Util
         int cipherIndex = 0;
         // Chance that each pick takes a key byte. For empty input, ISO10126 padding still gives 16
         // cipher bytes, so 32 / (16 + 32) ≈ 0.667.
-        double keyRatio = (double) keyLength * 1.0 / ((double) (cipherLength + keyLength) * 1.0);
+        double keyRatio = (double) keyLength / (cipherLength + keyLength);
         while (cipherIndex < cipherLength && keyIndex < keyLength)
         {
           if (random.NextDouble() > keyRatio)
@@ -76,15 +75,15 @@ namespace PrinoVio.Util
         if (cipherIndex < cipherLength)
         {
           byte[] rest = new byte[cipherLength - cipherIndex];
-          Array.Copy((Array) cipherBytes, cipherIndex, (Array) rest, 0, rest.Length);
-          mixed.AddRange((IEnumerable<byte>) rest);
+          Array.Copy(cipherBytes, cipherIndex, rest, 0, rest.Length);
+          mixed.AddRange(rest);
           layout.Append(new string('0', cipherLength - cipherIndex));
         }
         if (keyIndex < keyLength)
         {
           byte[] rest = new byte[keyLength - keyIndex];
-          Array.Copy((Array) keyMaterialBytes, keyIndex, (Array) rest, 0, rest.Length);
-          mixed.AddRange((IEnumerable<byte>) rest);
+          Array.Copy(keyMaterialBytes, keyIndex, rest, 0, rest.Length);
+          mixed.AddRange(rest);
           layout.Append(new string('1', keyLength - keyIndex));
         }
         byte[] mixedBytes = mixed.ToArray();
@@ -93,10 +92,10 @@ namespace PrinoVio.Util
         int zeroCount = 0;
         foreach (char ch in layoutText)
         {
-          // 49 is '1'. Each key byte writes the number of cipher bytes before it in decimal,
+          // Each key byte writes the number of cipher bytes before it in decimal,
           // followed by one random letter A-F as a terminator. Layout "0010" gives "2" plus a
           // letter. Zeros after the last key byte are not written, and Decrypt adds them back.
-          if ((int) ch == 49)
+          if (ch == '1')
           {
             mapBuilder.Append(zeroCount.ToString() + Convert.ToString(random.Next(10, 16), 16).ToUpper());
             zeroCount = 0;
@@ -111,10 +110,10 @@ namespace PrinoVio.Util
         output.Add(key);
         // Decrypt reads exactly two bytes for the map length and four for the plaintext length, so
         // these widths must stay in step.
-        output.AddRange((IEnumerable<byte>) BinHex.BytesXor(key, BinHex.Hex2Bytes(BinHex.MakeupString(Convert.ToString(mapBytes.Length, 16), 4, '0'))));
-        output.AddRange((IEnumerable<byte>) BinHex.BytesXor(key, BinHex.Hex2Bytes(BinHex.MakeupString(Convert.ToString(Bin.Length, 16), 8, '0'))));
-        output.AddRange((IEnumerable<byte>) BinHex.BytesXor(key, mapBytes));
-        output.AddRange((IEnumerable<byte>) BinHex.BytesXor(key, mixedBytes));
+        output.AddRange(BinHex.BytesXor(key, BinHex.Hex2Bytes(BinHex.MakeupString(Convert.ToString(mapBytes.Length, 16), 4, '0'))));
+        output.AddRange(BinHex.BytesXor(key, BinHex.Hex2Bytes(BinHex.MakeupString(Convert.ToString(Bin.Length, 16), 8, '0'))));
+        output.AddRange(BinHex.BytesXor(key, mapBytes));
+        output.AddRange(BinHex.BytesXor(key, mixedBytes));
         return output.ToArray();
       }
       catch
@@ -157,11 +156,11 @@ namespace PrinoVio.Util
           byte[] dataLengthBytes = new byte[4];
           input.Read(dataLengthBytes, 0, dataLengthBytes.Length);
           int dataLength = BinHex.Bytes2Int(BinHex.BytesXor(key, dataLengthBytes));
-          byte[] mapData = new byte[(int) mapLength];
+          byte[] mapData = new byte[mapLength];
           input.Read(mapData, 0, mapData.Length);
           string map = Encoding.ASCII.GetString(BinHex.BytesXor(key, mapData));
           // Everything after the header and the map is the interleaved region.
-          byte[] encodedMixed = new byte[EnBin.Length - 1 - 2 - 4 - (int) mapLength];
+          byte[] encodedMixed = new byte[EnBin.Length - 1 - 2 - 4 - mapLength];
           input.Read(encodedMixed, 0, encodedMixed.Length);
           byte[] mixedBytes = BinHex.BytesXor(key, encodedMixed);
           StringBuilder layout = new StringBuilder();
@@ -201,7 +200,7 @@ namespace PrinoVio.Util
             List<byte> cipherData = new List<byte>();
             for (int index = 0; index < layoutText.Length; ++index)
             {
-              if ((int) layoutText[index] == 49)
+              if (layoutText[index] == '1')
                 keyMaterial.Add(mixedBytes[index]);
               else
                 cipherData.Add(mixedBytes[index]);
@@ -214,8 +213,8 @@ namespace PrinoVio.Util
             {
               byte[] iv = new byte[16];
               byte[] keyBytes = new byte[16];
-              Array.Copy((Array) keyMaterialBytes, 0, (Array) iv, 0, 16);
-              Array.Copy((Array) keyMaterialBytes, 16, (Array) keyBytes, 0, 16);
+              Array.Copy(keyMaterialBytes, 0, iv, 0, 16);
+              Array.Copy(keyMaterialBytes, 16, keyBytes, 0, 16);
               Rijndael rijndael = Rijndael.Create();
               rijndael.BlockSize = 128;
               rijndael.FeedbackSize = 128;
@@ -229,14 +228,14 @@ namespace PrinoVio.Util
               byte[] plain = new byte[cipherBytes.Length];
               using (MemoryStream cipherStream = new MemoryStream(cipherBytes))
               {
-                using (CryptoStream cryptoStream = new CryptoStream((Stream) cipherStream, rijndael.CreateDecryptor(), CryptoStreamMode.Read))
+                using (CryptoStream cryptoStream = new CryptoStream(cipherStream, rijndael.CreateDecryptor(), CryptoStreamMode.Read))
                   cryptoStream.Read(plain, 0, plain.Length);
               }
               // Cuts the buffer down to the plaintext length stored in the header.
               if (plain.Length > dataLength)
               {
                 byte[] trimmed = new byte[dataLength];
-                Array.Copy((Array) plain, 0, (Array) trimmed, 0, dataLength);
+                Array.Copy(plain, 0, trimmed, 0, dataLength);
                 plain = trimmed;
               }
               return plain;
