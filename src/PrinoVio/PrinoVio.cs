@@ -14,9 +14,6 @@ namespace PrinoVio
 {
     internal static class PublicConst
     {
-        /// <summary>
-        /// ValidateNetwork builds its URLs from the same host literal, not from this constant.
-        /// </summary>
         public const string Domain = "validate.vendor.example";
     }
 }

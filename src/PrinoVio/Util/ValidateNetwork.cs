@@ -9,7 +9,7 @@ namespace PrinoVio.Util
   {
     public static string GetURLText(string URL)
     {
-      return ValidateNetwork.GetURLText(URL, 30);
+      return GetURLText(URL, 30);
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ namespace PrinoVio.Util
     public static string GetIPAddress()
     {
       // The ticks value makes every request URL different.
-      string str = ValidateNetwork.GetURLText(string.Format("http://{0}/API/IP.php?_={1}", (object) "validate.vendor.example", (object) DateTime.Now.Ticks));
+      string str = GetURLText(string.Format("http://{0}/API/IP.php?_={1}", PublicConst.Domain, DateTime.Now.Ticks));
       if (string.IsNullOrEmpty(str))
         str = "";
       return str;
@@ -49,7 +49,7 @@ namespace PrinoVio.Util
     public static DateTime GetDatatime()
     {
       // Waits five seconds. DateTime.MinValue means there was no answer or it could not be parsed.
-      string URLText = ValidateNetwork.GetURLText(string.Format("http://{0}/API/Time.php?_={1}", (object) "validate.vendor.example", (object) DateTime.Now.Ticks), 5);
+      string URLText = GetURLText(string.Format("http://{0}/API/Time.php?_={1}", PublicConst.Domain, DateTime.Now.Ticks), 5);
       DateTime dateTime;
       try
       {
@@ -64,7 +64,7 @@ namespace PrinoVio.Util
 
     public static double GetSoftVersion(int SoftID)
     {
-      string URLText = ValidateNetwork.GetURLText(string.Format("http://{0}/API/Ver.php?sid={1}&_{2}", (object) "validate.vendor.example", (object) SoftID, (object) DateTime.Now.Ticks), 15);
+      string URLText = GetURLText(string.Format("http://{0}/API/Ver.php?sid={1}&_{2}", PublicConst.Domain, SoftID, DateTime.Now.Ticks), 15);
       double num;
       try
       {
